@@ -2,7 +2,6 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Data;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace LORREZO
@@ -52,14 +51,14 @@ namespace LORREZO
             dt = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mQuery);
             // A null rate leaves the result at zero.
             if (dt.Rows.Count >= 1)
-                if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[0]["costrate"])))
+                if (Information.IsDBNull(dt.Rows[0]["costrate"]))
                 {
                 }
                 else
                 {
                     // The value passes through Val, which yields a double, so the rate is limited
                     // to double precision before becoming a decimal.
-                    m_costrate = new decimal(Conversion.Val(RuntimeHelpers.GetObjectValue(dt.Rows[0]["costrate"])));
+                    m_costrate = new decimal(Conversion.Val(dt.Rows[0]["costrate"]));
                 }
             return m_costrate;
         }
@@ -89,8 +88,8 @@ namespace LORREZO
             // gives zero.
             if (dt.Rows.Count >= 1)
                 m_costrate =
-                    Conversions.ToDecimal(Interaction.IIf(Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[0]["costrate"])),
-                        0, RuntimeHelpers.GetObjectValue(dt.Rows[0]["costrate"])));
+                    Conversions.ToDecimal(Interaction.IIf(Information.IsDBNull(dt.Rows[0]["costrate"]),
+                        0, dt.Rows[0]["costrate"]));
             return m_costrate;
         }
         public static string ChckICVno(object mvochdate, object mvochtype, object mbrancode)
@@ -103,23 +102,23 @@ namespace LORREZO
             // The voucher number's first four characters are the two-digit year and month of the
             // voucher date, so only numbers issued in that month are considered; e.g. a date in
             // March 2024 matches the prefix 2403.
-            mSQLStmt = mSQLStmt + "and left(vochno,4)='" + Strings.Format(RuntimeHelpers.GetObjectValue(mvochdate), "yyMM") +
+            mSQLStmt = mSQLStmt + "and left(vochno,4)='" + Strings.Format(mvochdate, "yyMM") +
                        "' ";
             dt = DBFunctions.getdata(DBFunctions.dsnCompType, DBFunctions.dsnCompStr, mSQLStmt);
             if (dt.Rows.Count >= 1)
             {
                 // Max over no matching rows yields a single null row, so the first voucher of the
                 // month starts at suffix 0001.
-                if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(dt.Rows[0]["MaxVochno"])))
-                    return Strings.Format(RuntimeHelpers.GetObjectValue(mvochdate), "yyMM") + "0001";
+                if (Information.IsDBNull(dt.Rows[0]["MaxVochno"]))
+                    return Strings.Format(mvochdate, "yyMM") + "0001";
                 // The highest existing number is read as a value and incremented, then padded to
                 // eight digits; e.g. 24030017 gives 24030018. A month that passes 9999 vouchers
                 // rolls its number into the next month's prefix.
-                return Strings.Format(Conversion.Val(RuntimeHelpers.GetObjectValue(dt.Rows[0]["maxvochno"])) + 1, "00000000");
+                return Strings.Format(Conversion.Val(dt.Rows[0]["maxvochno"]) + 1, "00000000");
             }
             // Reached only when the query returns no row at all; same starting number as the null
             // case.
-            return Strings.Format(RuntimeHelpers.GetObjectValue(mvochdate), "yyMM") + "0001";
+            return Strings.Format(mvochdate, "yyMM") + "0001";
         }
 
 
