@@ -25,7 +25,6 @@ namespace LORREZO
             DataTable dt;
             decimal m_costrate;
             m_costrate = 0;
-            m_costrate = 0;
             // Calcdiv lives under the server user name and is given total amount and total
             // quantity; null amounts and quantities count as zero, so an item with no qualifying
             // rows still gives one row.
@@ -72,7 +71,6 @@ namespace LORREZO
         {
             DataTable dt;
             decimal m_costrate;
-            m_costrate = 0;
             m_costrate = 0;
             mQuery = "Select * from icitemrate" + DLLModule.sYearTag + " where itemcode='" +
                      Strings.Replace(Strings.Trim(m_itemcode), "'", "''") + "' ";
