@@ -1,8 +1,6 @@
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using System;
 using System.Data;
-using System.Windows.Forms;
 
 namespace LORREZO
 {
