@@ -110,7 +110,7 @@ namespace LORREZO
                 // The highest existing number is read as a value and incremented, then padded to
                 // eight digits; e.g. 24030017 gives 24030018. A month that passes 9999 vouchers
                 // rolls its number into the next month's prefix.
-                return Strings.Format(Conversion.Val(dt.Rows[0]["maxvochno"]) + 1, "00000000");
+                return Strings.Format(Conversion.Val(dt.Rows[0]["MaxVochno"]) + 1, "00000000");
             }
             // Reached only when the query returns no row at all; same starting number as the null
             // case.
